@@ -93,10 +93,9 @@ namespace CoverStationDX
 						{
 							if (File.Exists(SpecialFolderConverter.Convert(record.FilePath)))
 							{
-								// Stored one lower than in the record: page 1, slot 3 becomes 0
-								// and 2.
-								command.Parameters[0].Value = (record.Page - 1).ToString();
-								command.Parameters[1].Value = (record.Number - 1).ToString();
+								// Stored as the record holds them, as Load returns them.
+								command.Parameters[0].Value = record.Page.ToString();
+								command.Parameters[1].Value = record.Number.ToString();
 								command.Parameters[2].Value = record.Title;
 								command.Parameters[3].Value = record.FilePath;
 								command.Parameters[4].Value = record.Parameters;
