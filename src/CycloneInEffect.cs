@@ -30,7 +30,7 @@ namespace CoverStationDX
         public CycloneInEffect(PictureInfo info) :
             this()
         {
-            this.f = info;
+            this.pictureInfo = info;
         }
 
         public void ChangeSmooth(Point center, Point start, Point end, Angle angle, float stepReverse, int delay)
@@ -43,15 +43,15 @@ namespace CoverStationDX
             // stepReverse is the number of steps. The default 16 advances t by 0.0625 per tick.
             this.step = 1.0f / stepReverse;
 
-            // Both control points come from the same call, so p2 and p3 are equal.
+            // The control points sit a third and two thirds of the way, bulged sideways.
             this.p2 = PointManager.CreateP2StartPos(start, end, 128);
-            this.p3 = PointManager.CreateP2StartPos(start, end, 128);
+            this.p3 = PointManager.CreateP3StartPos(start, end, 128);
 
-            this.t = new Timer();
-            this.t.Tick += new EventHandler(ChangeSmoothProcessor);
-            this.t.Interval = delay;
+            this.timer = new Timer();
+            this.timer.Tick += new EventHandler(ChangeSmoothProcessor);
+            this.timer.Interval = delay;
 
-            this.t.Start();
+            this.timer.Start();
         }
 
         public void ChangeSmooth(Point center, Point start, Point end, Angle angle, int delay)
@@ -65,8 +65,8 @@ namespace CoverStationDX
             // runs with t at 1.
             if (this.tCount > 1f)
             {
-                this.f.Left = this.endPoint.X;
-                this.f.Top = this.endPoint.Y;
+                this.pictureInfo.Left = this.endPoint.X;
+                this.pictureInfo.Top = this.endPoint.Y;
                 this.tCount = 1F;
 
                 (sender as Timer).Stop();
@@ -75,10 +75,10 @@ namespace CoverStationDX
 
             Point nextPos = PointManager.CalculateBezier(this.startPoint, this.p2, this.p3, this.endPoint, tCount);
             // The rotation uses the picture's own Angle value.
-            Point rotationPos = PointManager.TransformRotation(new Point(this.center.X, this.center.Y), nextPos, this.f.Angle.Value);
+            Point rotationPos = PointManager.TransformRotation(new Point(this.center.X, this.center.Y), nextPos, this.pictureInfo.Angle.Value);
 
-            this.f.Left = rotationPos.X;
-            this.f.Top = rotationPos.Y;
+            this.pictureInfo.Left = rotationPos.X;
+            this.pictureInfo.Top = rotationPos.Y;
 
             this.tCount += step;
 

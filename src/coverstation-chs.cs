@@ -60,7 +60,7 @@ namespace CoverStationDX
 			if (afterStop_ != null)
 			{
 				//イベントを発生させる
-				afterStop_(f_, new EventArgs());
+				afterStop_(pictureInfo, new EventArgs());
 			}
 			return;
 		}
@@ -71,18 +71,18 @@ namespace CoverStationDX
 			if (processing_ != null)
 			{
 				//イベントを発生させる
-				processing_(f_, new EventArgs());
+				processing_(pictureInfo, new EventArgs());
 			}
 		}
 
 		//***********************************
 		//      PROTECTED VARIABLES
 		//***********************************
-		protected System.Windows.Forms.Timer t_;
+		protected System.Windows.Forms.Timer timer;
 		/// <summary>
 		/// The picture being animated. Both events pass it as the sender, not the effect.
 		/// </summary>
-		protected PictureInfo f_;
+		protected PictureInfo pictureInfo;
 
 	}
 
@@ -106,7 +106,7 @@ namespace CoverStationDX
 		//***********************************
 		public OpacityEffect(PictureInfo f) : this()
 		{
-			this.f_ = f;
+			this.pictureInfo = f;
 		}
 
 		//***********************************
@@ -114,21 +114,21 @@ namespace CoverStationDX
 		//***********************************
 		public void Change(float opacity)
 		{
-			f_.ReverseOpacity = opacity;
+			pictureInfo.ReverseOpacity = opacity;
 		}
 
 		public void ChangeSmooth(float opacity, float step, int delay)
 		{
-			beginning_ = f_.ReverseOpacity;
+			beginning_ = pictureInfo.ReverseOpacity;
 			ending_ = opacity;
 			actual_ = 0;
 			this.step_ = step;
 
 			
-			t_ = new System.Windows.Forms.Timer();
-			t_.Tick += new System.EventHandler(ChangeSmoothProcessor);
-			t_.Interval = delay;
-			t_.Start();
+			timer = new System.Windows.Forms.Timer();
+			timer.Tick += new System.EventHandler(ChangeSmoothProcessor);
+			timer.Interval = delay;
+			timer.Start();
 		}
 
 		//***********************************
@@ -151,13 +151,13 @@ namespace CoverStationDX
 			}
 
 			actual_ += s;
-			f_.ReverseOpacity = beginning_ + actual_;
+			pictureInfo.ReverseOpacity = beginning_ + actual_;
 
 			if(beginning_ > ending_)
 			{
 				if(beginning_ + actual_ <= ending_)
 				{
-					f_.ReverseOpacity = ending_;
+					pictureInfo.ReverseOpacity = ending_;
 					(sender as System.Windows.Forms.Timer).Stop();
 					InvokeAfterStopEvent();
 				}
@@ -170,7 +170,7 @@ namespace CoverStationDX
 			{
 				if(beginning_ + actual_ >= ending_)
 				{
-					f_.ReverseOpacity = ending_;
+					pictureInfo.ReverseOpacity = ending_;
 					(sender as System.Windows.Forms.Timer).Stop();
 					InvokeAfterStopEvent();
 				}
@@ -203,7 +203,7 @@ namespace CoverStationDX
 		//***********************************
 		public ResizeEffect(PictureInfo f) : this()
 		{
-			this.f_ = f;
+			this.pictureInfo = f;
 		}
 
 		//***********************************
@@ -211,29 +211,29 @@ namespace CoverStationDX
 		//***********************************
 		public void ChangeSmooth(int width, int height, int delay)
 		{
-		    beginning_.Width = f_.Width;
-			beginning_.Height = f_.Height;
+		    beginning_.Width = pictureInfo.Width;
+			beginning_.Height = pictureInfo.Height;
 			ending_.Width = width;
 			ending_.Height = height;
 
 			// Each step is a sixteenth of the distance, so the resize takes about 16 ticks. For
 			// example, a width change from 100 to 260 moves 10 pixels per tick. An axis with no
 			// change gets a step of 0.
-			amount_.X = (Math.Abs(width - f_.Width)) / 16.0;
-			amount_.Y = (Math.Abs(height - f_.Height)) / 16.0;
+			amount_.X = (Math.Abs(width - pictureInfo.Width)) / 16.0;
+			amount_.Y = (Math.Abs(height - pictureInfo.Height)) / 16.0;
 
 			actual_.X = 0;
 			actual_.Y = 0;
 
-			if(width < f_.Width)
+			if(width < pictureInfo.Width)
 				amount_.X *= -1;
-			if(height < f_.Height)
+			if(height < pictureInfo.Height)
 				amount_.Y *= -1;
 
-			t_ = new System.Windows.Forms.Timer();
-			t_.Tick += new System.EventHandler(ChangeSmoothProcessor);
-			t_.Interval = delay;
-			t_.Start();
+			timer = new System.Windows.Forms.Timer();
+			timer.Tick += new System.EventHandler(ChangeSmoothProcessor);
+			timer.Interval = delay;
+			timer.Start();
 		}
 
 		public void ChangeSmoothAspect(int baseSize, int delay, ref System.Drawing.Size finalSize)
@@ -244,15 +244,15 @@ namespace CoverStationDX
 			double ratio;
 
 			//縦長さか、横幅が長いかで場合分け
-			if(f_.Width >= f_.Height)
+			if(pictureInfo.Width >= pictureInfo.Height)
 			{
-				ratio = Convert.ToDouble(f_.Height) / Convert.ToDouble(f_.Width);
+				ratio = Convert.ToDouble(pictureInfo.Height) / Convert.ToDouble(pictureInfo.Width);
 				newWidth = baseSize;
 				newHeight = Convert.ToInt32(baseSize * ratio);
 			}
 			else
 			{
-				ratio = Convert.ToDouble(f_.Width) / Convert.ToDouble(f_.Height);
+				ratio = Convert.ToDouble(pictureInfo.Width) / Convert.ToDouble(pictureInfo.Height);
 				newWidth = Convert.ToInt32(baseSize * ratio);
 				newHeight = baseSize; 
 			}
@@ -274,8 +274,8 @@ namespace CoverStationDX
 			this.actual_.X += amount_.X;
 			this.actual_.Y += amount_.Y;
 
-			f_.Width = Convert.ToInt32(beginning_.Width + actual_.X);
-			f_.Height = Convert.ToInt32(beginning_.Height + actual_.Y);
+			pictureInfo.Width = Convert.ToInt32(beginning_.Width + actual_.X);
+			pictureInfo.Height = Convert.ToInt32(beginning_.Height + actual_.Y);
 
 			// The resize stops only when both axes have reached or passed their targets. The four
 			// branches cover the four sign combinations of the X and Y steps, and a step of 0
@@ -283,29 +283,29 @@ namespace CoverStationDX
 			// never remains.
 			if(amount_.X <= 0 && beginning_.Width + actual_.X <= ending_.Width && amount_.Y <= 0 && beginning_.Height + actual_.Y <= ending_.Height)
 			{
-				f_.Width = ending_.Width;
-				f_.Height = ending_.Height;
+				pictureInfo.Width = ending_.Width;
+				pictureInfo.Height = ending_.Height;
 				(sender as System.Windows.Forms.Timer).Stop();
 				InvokeAfterStopEvent();
 			}
 			else if(amount_.X >= 0 && beginning_.Width + actual_.X >= ending_.Width && amount_.Y >= 0 && beginning_.Height + actual_.Y >= ending_.Height)
 			{
-				f_.Width = ending_.Width;
-				f_.Height = ending_.Height;
+				pictureInfo.Width = ending_.Width;
+				pictureInfo.Height = ending_.Height;
 				(sender as System.Windows.Forms.Timer).Stop();
 				InvokeAfterStopEvent();
 			}
 			else if(amount_.X <= 0 && beginning_.Width + actual_.X <= ending_.Width && amount_.Y >= 0 && beginning_.Height + actual_.Y >= ending_.Height)
 			{
-				f_.Width = ending_.Width;
-				f_.Height = ending_.Height;
+				pictureInfo.Width = ending_.Width;
+				pictureInfo.Height = ending_.Height;
 				(sender as System.Windows.Forms.Timer).Stop();
 				InvokeAfterStopEvent();
 			}
 			else if(amount_.X >= 0 && beginning_.Width + actual_.X >= ending_.Width && amount_.Y <= 0 && beginning_.Height + actual_.Y <= ending_.Height)
 			{
-				f_.Width = ending_.Width;
-				f_.Height = ending_.Height;
+				pictureInfo.Width = ending_.Width;
+				pictureInfo.Height = ending_.Height;
 				(sender as System.Windows.Forms.Timer).Stop();
 				InvokeAfterStopEvent();
 			}
