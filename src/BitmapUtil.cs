@@ -1,3 +1,4 @@
+using System;
 using SlimDX.Direct3D9;
 using System.Drawing;
 using System.Windows.Forms;
@@ -108,8 +109,8 @@ namespace CoverStationDX
             }
             else
             {
-                // A relative path, resolved against the current working directory.
-                Image image = Image.FromFile(@".\Content\notfound-image.png");
+                // Beside the program, whatever the working directory.
+                Image image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "notfound-image.png"));
                 return (Bitmap)image;
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using SlimDX.Direct3D9;
 
@@ -38,6 +39,10 @@ namespace CoverStationDX
 			this.pictures = ExecuteInfo.Collect(this.device);
 
 			this.ShowPage(0);
+
+			this.AllowDrop = true;
+			this.DragEnter += new DragEventHandler(this.CoverForm_DragEnter);
+			this.DragDrop += new DragEventHandler(this.CoverForm_DragDrop);
 		}
 
 		public Device GraphicsDevice
@@ -93,6 +98,46 @@ namespace CoverStationDX
 
 				this.mediation.ReserveDrawer += new IconDrawer(picture).Draw;
 			}
+		}
+
+		private void CoverForm_DragEnter(object sender, DragEventArgs e)
+		{
+			if (e.Data.GetDataPresent(DataFormats.FileDrop))
+			{
+				e.Effect = DragDropEffects.Copy;
+			}
+		}
+
+		private void CoverForm_DragDrop(object sender, DragEventArgs e)
+		{
+			this.AddFiles((string[])e.Data.GetData(DataFormats.FileDrop));
+		}
+
+		/// <summary>
+		/// Stores each file as a new entry in the slot after the last one, then shows the page of
+		/// the last new entry.
+		/// </summary>
+		internal void AddFiles(string[] files)
+		{
+			IList<ApplicationRecord> records = DataController.Load();
+
+			// With no entries at all, the first new one takes page 0, slot 0.
+			ApplicationRecord last = records.Count > 0 ? records[records.Count - 1] : new ApplicationRecord { Page = 0, Number = -1 };
+			foreach (string file in files)
+			{
+				last = new ApplicationRecord(last.Page, last.Number);
+				last.Title = Path.GetFileNameWithoutExtension(file);
+				last.FilePath = file;
+				records.Add(last);
+			}
+			DataController.Save(records);
+
+			foreach (PictureInfo picture in this.pictures)
+			{
+				picture.Dispose();
+			}
+			this.pictures = ExecuteInfo.Collect(this.device);
+			this.ShowPage(last.Page);
 		}
 
 		public void Render(Device device)
