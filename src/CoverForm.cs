@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -18,6 +19,13 @@ namespace CoverStationDX
 		private IList<PictureInfo> pictures;
 		private IList<PictureInfo> page;
 		private DrawingMediation mediation = new DrawingMediation();
+		private MouseGestureDetector nextGesture = new MouseGestureDetector(MouseGestureDetector.RIGHT);
+		private MouseGestureDetector previousGesture = new MouseGestureDetector(MouseGestureDetector.LEFT);
+
+		/// <summary>
+		/// How far the icon under the mouse is zoomed in.
+		/// </summary>
+		internal const float ZoomedIn = 1.25f;
 
 		public CoverForm()
 		{
@@ -36,13 +44,21 @@ namespace CoverStationDX
 
 			// Captured before the window is shown, so the backdrop is the desktop under it.
 			this.background = BitmapUtil.CreateBackgroundPictureInfo(this.device);
-			this.pictures = ExecuteInfo.Collect(this.device);
+			this.CollectPictures();
 
 			this.ShowPage(0);
 
 			this.AllowDrop = true;
 			this.DragEnter += new DragEventHandler(this.CoverForm_DragEnter);
 			this.DragDrop += new DragEventHandler(this.CoverForm_DragDrop);
+
+			this.MouseMove += new MouseEventHandler(this.CoverForm_MouseMove);
+			this.MouseDown += new MouseEventHandler(this.CoverForm_MouseDown);
+			this.MouseUp += new MouseEventHandler(this.CoverForm_MouseUp);
+			this.MouseClick += new MouseEventHandler(this.CoverForm_MouseClick);
+			this.KeyDown += new KeyEventHandler(this.CoverForm_KeyDown);
+			this.nextGesture.Detect += delegate { this.ShowPage(this.PageNumber < ExecuteInfo.EndOfPage(this.pictures) ? this.PageNumber + 1 : 0); };
+			this.previousGesture.Detect += delegate { this.ShowPage(this.PageNumber > 0 ? this.PageNumber - 1 : ExecuteInfo.EndOfPage(this.pictures)); };
 		}
 
 		public Device GraphicsDevice
@@ -73,6 +89,20 @@ namespace CoverStationDX
 		internal int RingRadius
 		{
 			get { return Math.Min(this.ClientSize.Width, this.ClientSize.Height) / 3; }
+		}
+
+		/// <summary>
+		/// Loads every entry's picture, each answering the mouse.
+		/// </summary>
+		private void CollectPictures()
+		{
+			this.pictures = ExecuteInfo.Collect(this.device);
+			foreach (PictureInfo picture in this.pictures)
+			{
+				picture.MouseEnter += delegate { new ZoomEffect(picture).ChangeSmooth(ZoomedIn, 0.05f, 10); };
+				picture.MouseLeave += delegate { new ZoomEffect(picture).ChangeSmooth(1f, 0.05f, 10); };
+				picture.Click += new EventHandler(this.Picture_Click);
+			}
 		}
 
 		/// <summary>
@@ -136,8 +166,89 @@ namespace CoverStationDX
 			{
 				picture.Dispose();
 			}
-			this.pictures = ExecuteInfo.Collect(this.device);
+			this.CollectPictures();
 			this.ShowPage(last.Page);
+		}
+
+		internal void CoverForm_MouseMove(object sender, MouseEventArgs e)
+		{
+			foreach (PictureInfo picture in this.page)
+			{
+				picture.JudgeMouseEnterPoint(e.Location);
+				picture.JudgeMouseLeavePoint(e.Location);
+			}
+			this.nextGesture.OnMove(sender, e);
+			this.previousGesture.OnMove(sender, e);
+		}
+
+		internal void CoverForm_MouseDown(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right)
+			{
+				this.nextGesture.OnRightButtonDown(sender, e);
+				this.previousGesture.OnRightButtonDown(sender, e);
+			}
+		}
+
+		internal void CoverForm_MouseUp(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right)
+			{
+				this.nextGesture.OnRightButtonUp(sender, e);
+				this.previousGesture.OnRightButtonUp(sender, e);
+			}
+		}
+
+		internal void CoverForm_MouseClick(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				foreach (PictureInfo picture in this.page)
+				{
+					picture.JudgeClickPoint(e.Location);
+				}
+			}
+		}
+
+		internal void CoverForm_KeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Escape)
+			{
+				this.FadeOutAndClose();
+			}
+		}
+
+		/// <summary>
+		/// Starts the clicked entry's program, then closes the launcher.
+		/// </summary>
+		private void Picture_Click(object sender, EventArgs e)
+		{
+			ApplicationRecord record = ((PictureInfo)sender).ExecuteInformation;
+			ProcessStartInfo startInfo = new ProcessStartInfo(SpecialFolderConverter.Convert(record.FilePath), record.Parameters);
+			startInfo.WorkingDirectory = SpecialFolderConverter.Convert(record.WorkingFolder);
+			Process.Start(startInfo);
+
+			this.FadeOutAndClose();
+		}
+
+		/// <summary>
+		/// Fades the page's icons out and closes the window when they are gone.
+		/// </summary>
+		private void FadeOutAndClose()
+		{
+			if (this.page.Count == 0)
+			{
+				this.Close();
+				return;
+			}
+
+			OpacityEffect fade = null;
+			foreach (PictureInfo picture in this.page)
+			{
+				fade = new OpacityEffect(picture);
+				fade.ChangeSmooth(0, 0.0625f, 10);
+			}
+			fade.AfterStop += delegate { this.Close(); };
 		}
 
 		public void Render(Device device)

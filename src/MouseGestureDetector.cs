@@ -108,6 +108,7 @@ namespace CoverStationDX
         public void OnRightButtonDown(object sender, MouseEventArgs e)
         {
             this.mouseDownR = true;
+            this.lastPoint = new Point(e.X, e.Y);
         }
 
         /// <summary>
@@ -129,11 +130,14 @@ namespace CoverStationDX
         {
             if (this.mouseDownR == false) return;
 
+            // A move that goes nowhere is no stroke.
+            if (e.X == this.lastPoint.X && e.Y == this.lastPoint.Y) return;
+
             ///タイマーを止めておく。
             this.eraser.Stop();
 
-            // lastPoint starts at (0,0) and is not reset on button down, so the first move is
-            // compared with the origin or with the last drag.
+            // lastPoint is where the right button went down, so the first move of a drag is
+            // measured from there.
             int resultX = Math.Abs(e.X - lastPoint.X);
             int resultY = Math.Abs(e.Y - lastPoint.Y);
 
@@ -183,8 +187,8 @@ namespace CoverStationDX
             if (this.history.ToString().EndsWith(this.gesture) && this.Detect != null)
             {
                 // The history is cleared before Detect is raised, so the same strokes cannot fire
-                // twice and the handler sees an empty history.
-                this.lastInHistory = "-";
+                // twice and the handler sees an empty history. The last stroke stays, so a drag
+                // that goes on the same way records nothing more.
                 this.history = new StringBuilder();
 
                 this.Detect(this, new EventArgs());

@@ -39,9 +39,9 @@ namespace CoverStationDX
 		/// <param name="delay">行間時間</param>
 		public void ChangeSmooth(float zoom, float step, int delay)
 		{
-			// Starts from the current ReverseOpacity and moves it by step each tick toward zoom;
-			// which one is larger decides the direction.
-			this.beginning = pictureInfo.ReverseOpacity;
+			// Starts from the current Zoom and moves it by step each tick toward zoom; which one is
+			// larger decides the direction.
+			this.beginning = pictureInfo.Zoom;
 
 			#region パラメータを初期化する
 			this.ending = zoom;
@@ -75,11 +75,11 @@ namespace CoverStationDX
 			}
 
 			this.actual += am;
-			pictureInfo.ReverseOpacity = this.beginning + this.actual;
+			pictureInfo.Zoom = this.beginning + this.actual;
 
 			if (this.beginning > this.ending)
 			{
-				// The last step is not clamped: going from 1.0 toward 0 by 0.3 ends at -0.2.
+				// The last step lands on zoom exactly: going from 1.0 toward 0 by 0.3 ends at 0.
 				if (this.beginning + this.actual <= this.ending)
 				{
 					pictureInfo.Zoom = this.ending;

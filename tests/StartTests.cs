@@ -21,13 +21,12 @@ namespace CoverStationDX
 
 			using (CoverForm form = TestLauncher.NewForm())
 			{
-				Point ringTop = new Point(form.Center.X, form.Center.Y - form.RingRadius);
-				TestLauncher.PumpUntil(() => form.Page.All(p => p.ReverseOpacity == 1f && p.Top == PointManager.TransformRotation(form.Center, ringTop, p.Angle.Value).Y));
+				TestLauncher.SpinIn(form);
 
 				Assert.Equal(new[] { 0, 180 }, form.Page.Select(p => p.Angle.Value));
 				foreach (PictureInfo picture in form.Page)
 				{
-					Assert.Equal(PointManager.TransformRotation(form.Center, ringTop, picture.Angle.Value), new Point(picture.Left, picture.Top));
+					Assert.Equal(TestLauncher.RingPlace(form, picture), new Point(picture.Left, picture.Top));
 					Assert.Equal(1f, picture.ReverseOpacity);
 				}
 

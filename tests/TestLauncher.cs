@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -49,11 +51,27 @@ namespace CoverStationDX
 		}
 
 		/// <summary>
+		/// Where the picture's place on the ring is, at its angle.
+		/// </summary>
+		internal static Point RingPlace(CoverForm form, PictureInfo picture)
+		{
+			return PointManager.TransformRotation(form.Center, new Point(form.Center.X, form.Center.Y - form.RingRadius), picture.Angle.Value);
+		}
+
+		/// <summary>
+		/// Lets the page's icons spin in and fade in.
+		/// </summary>
+		internal static void SpinIn(CoverForm form)
+		{
+			PumpUntil(() => form.Page.All(p => p.ReverseOpacity == 1f && new Point(p.Left, p.Top) == RingPlace(form, p)));
+		}
+
+		/// <summary>
 		/// Runs the window's messages and timers until done answers true, for five seconds at most.
 		/// </summary>
-		internal static void PumpUntil(Func<bool> done)
+		internal static void PumpUntil(Func<bool> done, int milliseconds = 5000)
 		{
-			DateTime end = DateTime.Now.AddSeconds(5);
+			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
 			while (!done() && DateTime.Now < end)
 			{
 				Application.DoEvents();
