@@ -57,9 +57,7 @@ namespace CoverStationDX
 			{
 				this.amount.X *= -1;
 			}
-			// Y is negated here and subtracted again when applied, so Top still moves toward top:
-			// going from 0 to 32 gives -2, then Top is 2.
-			if (top > pictureInfo.Top)
+			if (top < pictureInfo.Top)
 			{
 				this.amount.Y *= -1;
 			}
@@ -83,7 +81,7 @@ namespace CoverStationDX
 
 			// Convert.ToInt32 rounds halves to even, so 2.5 becomes 2.
 			pictureInfo.Left = Convert.ToInt32(this.beginning.X + this.actual.X);
-			pictureInfo.Top = Convert.ToInt32(this.beginning.Y - this.actual.Y);
+			pictureInfo.Top = Convert.ToInt32(this.beginning.Y + this.actual.Y);
 
 			// There is one branch per combination of X and Y direction; a zero amount matches
 			// either sign.

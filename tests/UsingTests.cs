@@ -156,6 +156,25 @@ namespace CoverStationDX
 			Assert.Equal(0.5f, picture.ReverseOpacity);
 		}
 
+		[Fact]
+		public void AMoveGoesStepByStepUpOrDown()
+		{
+			PictureInfo picture = new PictureInfo();
+			picture.Left = 100;
+			picture.Top = 100;
+
+			foreach (int top in new[] { 260, 20 })
+			{
+				int steps = 0;
+				MoveEffect move = new MoveEffect(picture);
+				move.Processing += delegate { steps++; };
+				move.ChangeSmooth(top, 100, 10);
+				TestLauncher.PumpUntil(() => picture.Top == top);
+				Assert.Equal(15, steps);
+				Assert.Equal(100, picture.Left);
+			}
+		}
+
 		private static void Drag(CoverForm form, int direction)
 		{
 			form.CoverForm_MouseDown(form, Mouse(MouseButtons.Right, form.Center.X, form.Center.Y));
