@@ -42,7 +42,10 @@ namespace CoverStationDX
         {
             PictureInfo info = new PictureInfo();
 
-            info.Texture = BitmapUtil.ConvertToTexture(device, ScreenCapture.Capture());
+            using (Bitmap capture = ScreenCapture.Capture())
+            {
+                info.Texture = BitmapUtil.ConvertToTexture(device, capture);
+            }
             info.Top = 0;
             info.Left = 0;
 
@@ -88,7 +91,9 @@ namespace CoverStationDX
                     }
                     else
                     {
-                        icon = Icon.ExtractAssociatedIcon(li.Path);
+                        // A folder or a target with no file path has no associated icon: the
+                        // shortcut's own is used.
+                        icon = Icon.ExtractAssociatedIcon(File.Exists(li.Path) ? li.Path : path);
                     }
                 }
                 else
@@ -104,6 +109,8 @@ namespace CoverStationDX
 
                     g.DrawImage(targetImage, 0, 0, 80, 80);
                 }
+                targetImage.Dispose();
+                icon.Dispose();
 
                 return returnImage;
             }

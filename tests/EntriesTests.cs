@@ -33,6 +33,9 @@ namespace CoverStationDX
 			// The .ico is named through a %Folder% token.
 			Assert.Equal(Color.Red.ToArgb(), BitmapUtil.LoadIcon(@"%ApplicationData%/" + Properties.Settings.Default.Title + "/red.ico").GetPixel(40, 40).ToArgb());
 			Assert.Equal(Color.Red.ToArgb(), BitmapUtil.LoadIcon(shortcut).GetPixel(40, 40).ToArgb());
+			string folderShortcut = Path.Combine(folder, "folder.lnk");
+			File.WriteAllBytes(folderShortcut, Shortcut(folder));
+			Assert.Equal(new Size(80, 80), BitmapUtil.LoadIcon(folderShortcut).Size);
 			Assert.Equal(new Size(80, 80), BitmapUtil.LoadIcon(typeof(CoverForm).Assembly.Location).Size);
 
 			Bitmap notFound = BitmapUtil.LoadIcon(Path.Combine(folder, "removed.exe"));
