@@ -147,18 +147,18 @@ namespace CoverStationDX
             {
                 if (this.lastPoint.X > e.X)
                 {
-                    if (!this.lastInHistory.Equals("L"))
+                    if (!this.lastInHistory.Equals(LEFT))
                     {
-                        this.history.Append("L");
-                        this.lastInHistory = "L";
+                        this.history.Append(LEFT);
+                        this.lastInHistory = LEFT;
                     }
                 }
                 else
                 {
-                    if (!this.lastInHistory.Equals("R"))
+                    if (!this.lastInHistory.Equals(RIGHT))
                     {
-                        this.history.Append("R");
-                        this.lastInHistory = "R";
+                        this.history.Append(RIGHT);
+                        this.lastInHistory = RIGHT;
                     }
                 }
             }
@@ -167,18 +167,18 @@ namespace CoverStationDX
                 // Screen Y grows downward, so a smaller Y means up.
                 if (this.lastPoint.Y > e.Y)
                 {
-                    if (!this.lastInHistory.Equals("U"))
+                    if (!this.lastInHistory.Equals(UP))
                     {
-                        this.history.Append("U");
-                        this.lastInHistory = "U";
+                        this.history.Append(UP);
+                        this.lastInHistory = UP;
                     }
                 }
                 else
                 {
-                    if (!this.lastInHistory.Equals("D"))
+                    if (!this.lastInHistory.Equals(DOWN))
                     {
-                        this.history.Append("D");
-                        this.lastInHistory = "D";
+                        this.history.Append(DOWN);
+                        this.lastInHistory = DOWN;
                     }
                 }
             }
