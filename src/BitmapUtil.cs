@@ -49,8 +49,8 @@ namespace CoverStationDX
             info.Top = 0;
             info.Left = 0;
 
-            info.Width = (int)Screen.PrimaryScreen.Bounds.Width;
-            info.Height= (int)Screen.PrimaryScreen.Bounds.Height;
+            info.Width = Screen.PrimaryScreen.Bounds.Width;
+            info.Height= Screen.PrimaryScreen.Bounds.Height;
 
             info.ReverseOpacity = 1f;
 
@@ -117,8 +117,7 @@ namespace CoverStationDX
             else
             {
                 // Beside the program, whatever the working directory.
-                Image image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "notfound-image.png"));
-                return (Bitmap)image;
+                return (Bitmap)Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content", "notfound-image.png"));
             }
         }
     }

@@ -75,7 +75,7 @@ namespace CoverStationDX
 
             Point nextPos = PointManager.CalculateBezier(this.startPoint, this.p2, this.p3, this.endPoint, tCount);
             // The rotation uses the picture's own Angle value.
-            Point rotationPos = PointManager.TransformRotation(new Point(this.center.X, this.center.Y), nextPos, this.pictureInfo.Angle.Value);
+            Point rotationPos = PointManager.TransformRotation(this.center, nextPos, this.pictureInfo.Angle.Value);
 
             this.pictureInfo.Left = rotationPos.X;
             this.pictureInfo.Top = rotationPos.Y;

@@ -70,9 +70,7 @@ namespace CoverStationDX
 					command.CommandText = "DELETE FROM APPLIST";
 					command.ExecuteNonQuery();
 
-					string commandText = "INSERT INTO APPLIST (PAGE, NUMBER, TITLE, FILEPATH, PARAMETERS, WORKFOLDER) VALUES(?, ?, ?, ?, ?, ?)";
-
-					command.CommandText = commandText;
+					command.CommandText = "INSERT INTO APPLIST (PAGE, NUMBER, TITLE, FILEPATH, PARAMETERS, WORKFOLDER) VALUES(?, ?, ?, ?, ?, ?)";
 					// The ? placeholders bind by position; keep this order matching the column
 					// list.
 					command.Parameters.Add("PAGE", System.Data.DbType.Int32);

@@ -53,10 +53,10 @@ namespace CoverStationDX
         public static Point CalculateBezier(Point p1, Point p2, Point p3, Point p4, float t)
         {
             Point p = new Point();
-            p.X = Convert.ToInt32((double)p1.X * Math.Pow(1-t, 3) + 3 * p2.X * t * Math.Pow(1 - t, 2)
-                        + 3 * (double)p3.X * Math.Pow(t, 2) * (1 - t) + (double)p4.X * Math.Pow(t, 3));
-            p.Y = Convert.ToInt32((double)p1.Y * Math.Pow(1 - t, 3) + 3 * p2.Y * t * Math.Pow(1 - t, 2)
-                        + 3 * (double)p3.Y * Math.Pow(t, 2) * (1 - t) + (double)p4.Y * Math.Pow(t, 3));
+            p.X = Convert.ToInt32(p1.X * Math.Pow(1-t, 3) + 3 * p2.X * t * Math.Pow(1 - t, 2)
+                        + 3 * p3.X * Math.Pow(t, 2) * (1 - t) + p4.X * Math.Pow(t, 3));
+            p.Y = Convert.ToInt32(p1.Y * Math.Pow(1 - t, 3) + 3 * p2.Y * t * Math.Pow(1 - t, 2)
+                        + 3 * p3.Y * Math.Pow(t, 2) * (1 - t) + p4.Y * Math.Pow(t, 3));
             return p;
         }
 
@@ -64,10 +64,10 @@ namespace CoverStationDX
         public static Point CreateP2StartPos(Point p1, Point p4, int height)
         {
             Point p2 = new Point();
-            p2.X = p1.X + Convert.ToInt32((p4.X - p1.X) / 3);
+            p2.X = p1.X + (p4.X - p1.X) / 3;
             // Division truncates before the bulge is added; height pushes down when p4 lies right
             // of p1, up otherwise, e.g. p1 (0,0), p4 (10,0), height 5 gives (3,5).
-            p2.Y = p1.Y + Convert.ToInt32((p4.Y - p1.Y) / 3) + height*((p1.X-p4.X)<0?1:-1);//offset calculation required for higher or further than p1
+            p2.Y = p1.Y + (p4.Y - p1.Y) / 3 + height*((p1.X-p4.X)<0?1:-1);//offset calculation required for higher or further than p1
             return p2;
         }
 
@@ -75,8 +75,8 @@ namespace CoverStationDX
         {
             Point p3 = new Point();
             // Dividing before doubling truncates first: (10-0)/3*2 is 6, not 7.
-            p3.X = p1.X + Convert.ToInt32((p4.X - p1.X) / 3 * 2);
-            p3.Y = p1.Y + Convert.ToInt32((p4.Y - p1.Y) / 3 * 2) + height*((p1.X-p4.X)<0?1:-1);
+            p3.X = p1.X + (p4.X - p1.X) / 3 * 2;
+            p3.Y = p1.Y + (p4.Y - p1.Y) / 3 * 2 + height*((p1.X-p4.X)<0?1:-1);
             return p3;
         }
 

@@ -47,8 +47,8 @@ namespace CoverStationDX
 			this.ending.Y = top;
 
 			// The move takes about 16 ticks: going from 0 to 80 moves 5 per tick.
-			this.amount.X = Math.Abs(left - pictureInfo.Left) / (double)16;
-			this.amount.Y = Math.Abs(top - pictureInfo.Top) / (double)16;
+			this.amount.X = Math.Abs(left - pictureInfo.Left) / 16.0;
+			this.amount.Y = Math.Abs(top - pictureInfo.Top) / 16.0;
 
 			this.actual.X = 0;
 			this.actual.Y = 0;

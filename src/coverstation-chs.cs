@@ -489,7 +489,7 @@ namespace CoverStationDX
 		    // スクリーンのサイズのイメージを作成する
 		    var screenSize = Screen.PrimaryScreen.Bounds;
 			// Only the primary screen is captured, and it is copied from its top-left corner.
-			var image = new Bitmap(screenSize.Width,  Screen.PrimaryScreen.Bounds.Height);
+			var image = new Bitmap(screenSize.Width, screenSize.Height);
 
 		    // Imageのグラフィックオブジェクトを取得する
 			var imageGraphics = Graphics.FromImage(image);
