@@ -26,22 +26,22 @@ namespace CoverStationDX
             }
         }
 
-        LinkedList<DrawHandler> chainning;
+        LinkedList<DrawHandler> chain;
         public LinkedList<DrawHandler> DrawChain
         {
             get
             {
-                return this.chainning;
+                return this.chain;
             }
         }
         public DrawingMediation()
         {
-            chainning = new LinkedList<DrawHandler>();
+            chain = new LinkedList<DrawHandler>();
         }
 
         public void Clear()
         {
-            this.chainning.Clear();
+            this.chain.Clear();
         }
     }
 

@@ -48,12 +48,12 @@ namespace CoverStationDX
                 {
                     // Loaded from file and disposed on every highlighted draw. At 88x88 with the
                     // -4 offset, it frames an 80-pixel icon with 4 pixels on each side.
-                    using (Texture selectRecFront = Texture.FromFile(device, Properties.Settings.Default.BackSelectImage,
+                    using (Texture selectRecBack = Texture.FromFile(device, Properties.Settings.Default.BackSelectImage,
                                                                     88, 88,
                                                                     1, Usage.None, Format.Unknown,
                                                                     Pool.Default, Filter.None, Filter.None, 0))
                     {
-                        spr.Draw(selectRecFront, new Vector3(0, 0, 0), new Vector3(centerPoint.X - 4, centerPoint.Y - 4, 1), new Color4(0.30f, 1f, 1f, 1f));
+                        spr.Draw(selectRecBack, new Vector3(0, 0, 0), new Vector3(centerPoint.X - 4, centerPoint.Y - 4, 1), new Color4(0.30f, 1f, 1f, 1f));
                     }
                 }
 
