@@ -25,12 +25,10 @@ namespace CoverStationDX
 			add
 			{
 				afterStop_ += value;
-				return;
 			}
 			remove
 			{
 				afterStop_ -= value;
-				return;
 			}
 		}
 
@@ -41,12 +39,10 @@ namespace CoverStationDX
 			add
 			{
 				processing_ += value;
-				return;
 			}
 			remove
 			{
 				processing_ -= value;
-				return;
 			}
 		}
 
@@ -62,7 +58,6 @@ namespace CoverStationDX
 				//イベントを発生させる
 				afterStop_(pictureInfo, new EventArgs());
 			}
-			return;
 		}
 
 		protected void InvokeProcessingEvent()
@@ -99,7 +94,7 @@ namespace CoverStationDX
 		private float ending_;
 		private float beginning_;
 		private float actual_;
-		private OpacityEffect() {return;}
+		private OpacityEffect() {}
 
 		//***********************************
 		//      CONSTRUCTOR
@@ -196,7 +191,7 @@ namespace CoverStationDX
 		private Amount amount_;
 		private Amount actual_;
 
-		private ResizeEffect() {return;}
+		private ResizeEffect() {}
 
 		//***********************************
 		//      CONSTRUCTOR
@@ -343,7 +338,7 @@ namespace CoverStationDX
 			    //2重起動なら終了
 			    Application.Exit();
 			    return;
-			};
+			}
 
 			CoverForm form;
 
@@ -436,7 +431,7 @@ namespace CoverStationDX
 		public string Parameters { get; set; }
 		public string WorkingFolder { get; set; }
 
-		public ApplicationRecord() { return;}
+		public ApplicationRecord() {}
 
 		public ApplicationRecord(int lastPage, int lastNumber) : this()
 		{
