@@ -99,8 +99,10 @@ namespace CoverStationDX
 			this.pictures = ExecuteInfo.Collect(this.device);
 			foreach (PictureInfo picture in this.pictures)
 			{
-				picture.MouseEnter += delegate { new ZoomEffect(picture).ChangeSmooth(ZoomedIn, 0.05f, 10); };
-				picture.MouseLeave += delegate { new ZoomEffect(picture).ChangeSmooth(1f, 0.05f, 10); };
+				// One effect a picture, so a zoom takes over from the one before instead of racing it.
+				ZoomEffect zoom = new ZoomEffect(picture);
+				picture.MouseEnter += delegate { zoom.ChangeSmooth(ZoomedIn, 0.05f, 10); };
+				picture.MouseLeave += delegate { zoom.ChangeSmooth(1f, 0.05f, 10); };
 				picture.Click += new EventHandler(this.Picture_Click);
 			}
 		}

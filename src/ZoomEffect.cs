@@ -43,6 +43,12 @@ namespace CoverStationDX
 			// larger decides the direction.
 			this.beginning = pictureInfo.Zoom;
 
+			// A run that is still going stops where it is.
+			if (base.timer != null)
+			{
+				base.timer.Stop();
+			}
+
 			#region パラメータを初期化する
 			this.ending = zoom;
 			this.actual = 0;

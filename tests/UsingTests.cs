@@ -29,6 +29,12 @@ namespace CoverStationDX
 				Assert.False(icon.MouseEntering);
 				Assert.Equal(1f, icon.Zoom);
 				Assert.Equal(1f, icon.ReverseOpacity);
+
+				// An enter and a leave without a pause between them end zoomed out.
+				form.CoverForm_MouseMove(form, Mouse(MouseButtons.None, icon.Left, icon.Top));
+				form.CoverForm_MouseMove(form, Mouse(MouseButtons.None, 0, 0));
+				TestLauncher.PumpUntil(() => icon.Zoom == CoverForm.ZoomedIn, 300);
+				Assert.Equal(1f, icon.Zoom);
 			}
 		}
 
