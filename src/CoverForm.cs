@@ -21,6 +21,7 @@ namespace CoverStationDX
 		private DrawingMediation mediation = new DrawingMediation();
 		private MouseGestureDetector nextGesture = new MouseGestureDetector(MouseGestureDetector.RIGHT);
 		private MouseGestureDetector previousGesture = new MouseGestureDetector(MouseGestureDetector.LEFT);
+		private Point mouse;
 
 		/// <summary>
 		/// How far the icon under the mouse is zoomed in.
@@ -122,7 +123,10 @@ namespace CoverStationDX
 			Point ringTop = new Point(this.Center.X, this.Center.Y - this.RingRadius);
 			foreach (PictureInfo picture in this.page)
 			{
-				new CycloneInEffect(picture).ChangeSmooth(this.Center, this.Center, ringTop, picture.Angle, 10);
+				CycloneInEffect cyclone = new CycloneInEffect(picture);
+				// The icon moves while the pointer may rest, so each step judges whether it has left it.
+				cyclone.Processing += delegate { picture.JudgeMouseLeavePoint(this.mouse); };
+				cyclone.ChangeSmooth(this.Center, this.Center, ringTop, picture.Angle, 10);
 
 				OpacityEffect fade = new OpacityEffect(picture);
 				fade.Change(0);
@@ -174,6 +178,7 @@ namespace CoverStationDX
 
 		internal void CoverForm_MouseMove(object sender, MouseEventArgs e)
 		{
+			this.mouse = e.Location;
 			foreach (PictureInfo picture in this.page)
 			{
 				picture.JudgeMouseEnterPoint(e.Location);

@@ -16,8 +16,16 @@ namespace CoverStationDX
 			DataController.Save(new[] { TestLauncher.Entry(0, 0, Launcher) });
 			using (CoverForm form = TestLauncher.NewForm())
 			{
-				TestLauncher.SpinIn(form);
+				// A move onto the icon while it still sets out from the centre; it flies out from
+				// under the resting pointer and zooms back.
 				PictureInfo icon = form.Page[0];
+				TestLauncher.PumpUntil(() => icon.Left != 0);
+				form.CoverForm_MouseMove(form, Mouse(MouseButtons.None, icon.Left, icon.Top));
+				Assert.True(icon.MouseEntering);
+				TestLauncher.SpinIn(form);
+				TestLauncher.PumpUntil(() => icon.Zoom == 1f && !icon.MouseEntering);
+				Assert.False(icon.MouseEntering);
+				Assert.Equal(1f, icon.Zoom);
 
 				form.CoverForm_MouseMove(form, Mouse(MouseButtons.None, icon.Left + 30, icon.Top));
 				TestLauncher.PumpUntil(() => icon.Zoom == CoverForm.ZoomedIn);
